@@ -136,6 +136,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 
             if (!isItemsInOneLongBlock)
             {
+                CurrentMode = eLinkControllerMode.Disabled;
                 return;
             }
 

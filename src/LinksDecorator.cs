@@ -5,7 +5,6 @@ using Veltelio.Postprocessor.Controls.SourceGrid.Decorators;
 using Veltelio.Postprocessor.Controls.SourceGrid;
 using Veltelio.Postprocessor.Controls.SourceGrid.Cells;
 using Veltelio.Postprocessor.Dom.Optfile;
-using Veltelio.Postprocessor.Dom.Optfile.Enums;
 using Veltelio.Postprocessor.Dom.Fundamental;
 
 namespace Veltelio.Postprocessor.Controls.BlockListView

@@ -44,6 +44,31 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 			{
 				this.m_parent = a_parent;
 			}
+
+			/// <summary>
+			/// Raises the parent's item events for Ctrl+X, Ctrl+C, Ctrl+V, Delete and Ctrl+A.
+			/// </summary>
+			public override void OnKeyDown(CellContext sender, KeyEventArgs e)
+			{
+				switch (e.KeyData)
+				{
+					case Keys.Control | Keys.X:
+						m_parent.OnCutItems();
+						break;
+					case Keys.Control | Keys.C:
+						m_parent.OnCopyItems();
+						break;
+					case Keys.Control | Keys.V:
+						m_parent.OnPasteItems();
+						break;
+					case Keys.Delete:
+						m_parent.OnDeleteItems();
+						break;
+					case Keys.Control | Keys.A:
+						m_parent.OnSelectAllItems();
+						break;
+				}
+			}
 		}
 
 		/// <summary>
@@ -138,6 +163,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 
             m_linksController = new LinksController(m_grid);
             this.m_advancedController = new uicBLAdvancedBehaviourController(this);
+            m_grid.Controller.AddController(m_advancedController);
 
             // Uses a translucent blue fill (alpha 50 of 255) with a 2-wide border of the same blue
             // at alpha 100, shown always rather than only on focus.
@@ -520,7 +546,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 		/// </summary>
 		private Position GetNextNotEmptyPosition(Position a_position, eFindNextCellOption a_option)
 		{
-			if (!this.ContainsPosition(a_position))
+			if (a_option == eFindNextCellOption.TryNextCell && !this.ContainsPosition(a_position))
 			{
 				return this.GetNextNotEmptyPosition(a_position, eFindNextCellOption.TryNextRow);
 			}
@@ -673,10 +699,10 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
             // Dropping is turned off while linking; ResetLinkMode turns it back on.
             m_grid.AllowDrop = false;
 
-			// Finds and removes any existing dispatcher, then adds the shared Default instance, so
-			// repeated calls leave a single one.
-			this.m_grid.Controller.RemoveController(this.m_grid.Controller.FindController(typeof(CellEventDispatcher)));
-			this.m_grid.Controller.AddController(CellEventDispatcher.Default);
+			// Removes the links controller if it is installed, then adds it, so repeated calls leave
+			// a single one that picks the mode and the cursor over each parameter.
+			this.m_grid.Controller.RemoveController(this.m_linksController);
+			this.m_grid.Controller.AddController(this.m_linksController);
 		}
 
 		/// <summary>

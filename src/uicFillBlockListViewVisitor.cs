@@ -7,7 +7,6 @@ using Veltelio.Postprocessor.Controls.SourceGrid;
 using Veltelio.Postprocessor.Controls.SourceGrid.Cells;
 using Veltelio.Postprocessor.Dom.Fundamental;
 using Veltelio.Postprocessor.Dom.Optfile;
-using Veltelio.Postprocessor.Dom.Utility;
 using Veltelio.Postprocessor.Optfile.Controller;
 using Veltelio.Postprocessor.Controls.GeneralControls;
 
