@@ -10,7 +10,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
     {
         public ItemCell()
         {
-            AddController(ToolTipText.Default);
+            AddController(SourceGrid.Cells.Controllers.ToolTipText.Default);
             AddController(SourceGrid.Cells.Controllers.DragDrop.Default);
             AddController(SourceGrid.Cells.Controllers.DragDropInvalidate.Default);
         }

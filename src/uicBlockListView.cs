@@ -18,7 +18,6 @@ using Veltelio.Postprocessor.Controls.SourceGrid.Cells;
 using Veltelio.Postprocessor.Controls.SourceGrid.Cells.Controllers;
 using Veltelio.Postprocessor.Controls.SourceGrid.Decorators;
 using Veltelio.Postprocessor.Controls.SourceGrid.Selection;
-using Veltelio.Postprocessor.Controls.SourceGrid.Visitor;
 using HtmlRenderer.Entities;
 using Veltelio.Postprocessor.Dom.Optfile;
 using Veltelio.Postprocessor.Dom.Fundamental;
