@@ -179,20 +179,18 @@ namespace Veltelio.Postprocessor.Controls.BlockListView.Tests
 
                 view.SetLinkMode(eLinkControllerMode.PositiveLink, p[0]);
                 view.SetLinkMode(eLinkControllerMode.PositiveLink, p[0]);
-                Ui.Click(view.Grid, new Position(1, 3));
-                Assert.Same(p[0], linked.Item);
-                Assert.True(linked.Link.Positive);
-                Assert.Same(p[1].Reference, linked.Link.Reference);
-
-                // an already linked parameter, and one of another block, are refused
-                foreach (Position refused in new[] { new Position(2, 2), new Position(3, 2) })
+                // a parameter of another block, and an already linked one, are refused
+                foreach (Position refused in new[] { new Position(3, 2), new Position(2, 2) })
                 {
-                    linked = null;
                     Ui.Move(view.Grid, Ui.Center(view.Grid, refused));
                     Assert.Equal(Cursors.No, view.Grid.Cursor);
                     Ui.Click(view.Grid, refused);
                     Assert.Null(linked);
                 }
+                Ui.Click(view.Grid, new Position(1, 3));
+                Assert.Same(p[0], linked.Item);
+                Assert.True(linked.Link.Positive);
+                Assert.Same(p[1].Reference, linked.Link.Reference);
 
                 view.SetLinkMode(eLinkControllerMode.Unlink, p[0]);
                 Ui.Click(view.Grid, new Position(1, 3));
@@ -207,6 +205,54 @@ namespace Veltelio.Postprocessor.Controls.BlockListView.Tests
                 Ui.Click(view.Grid, new Position(2, 2));
                 Assert.Null(unlinked);
             });
+        }
+
+        [Fact]
+        public void CellsAreEditedInPlace()
+        {
+            Ui.Run(view =>
+            {
+                view.Fill(new domBlockList
+                {
+                    Sample.Block(new domBlockItemText { Text = "T" }),
+                    new domBlockConditionMarkerIf { UiExpression = "A" },
+                    new domBlockConditionMarkerEndIf(),
+                    new domBlockDescription { HtmlText = "D" },
+                });
+                Grid grid = view.Grid;
+                var changed = new System.Collections.Generic.List<Position>();
+                grid.Controller.AddController(new TextEditorController(context => changed.Add(context.Position)));
+
+                view.SetSelection(0, 0);
+                Ui.Key(grid, Keys.F2);
+                Edit(grid, "U", Keys.Enter);
+                Assert.Equal("'U'", ((ItemModelSimple)grid[1, 2].Model.ValueModel).UiText);
+
+                Ui.Move(grid, Ui.Center(grid, new Position(2, 2)));
+                Ui.Raise(grid, "OnDoubleClick", System.EventArgs.Empty);
+                Edit(grid, "B", Keys.Enter);
+                Assert.Equal(string.Format(CommonResources.Properties.Strings.sIf, "B"), ((ItemModelSimple)grid[2, 2].Model.ValueModel).UiText);
+
+                view.SetSelection(3, 0);
+                Ui.Raise(grid, "OnKeyPress", new KeyPressEventArgs('x'));
+                Edit(grid, null, Keys.Control | Keys.Enter);
+                Assert.Equal("x", ((ItemModelSimple)grid[4, 2].Model.ValueModel).Text);
+                Assert.Equal(new[] { new Position(1, 2), new Position(2, 2), new Position(4, 2) }, changed);
+            });
+        }
+
+        /// <summary>
+        /// Types the text (null: keeps it) into the open editor and presses the key.
+        /// </summary>
+        private static void Edit(Grid a_grid, string a_text, Keys a_key)
+        {
+            TextBox box = a_grid.Controls.OfType<TextBox>().Single();
+            if (a_text != null)
+            {
+                box.Text = a_text;
+            }
+            Ui.Key(box, a_key);
+            Assert.Empty(a_grid.Controls.OfType<TextBox>());
         }
 
         [Fact]
