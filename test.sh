@@ -2,9 +2,9 @@
 # Builds every project and runs the tests under Mono and Xvfb; installs Mono, Xvfb and libgdiplus when missing.
 set -euo pipefail
 cd "$(dirname "$0")"
-if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! ldconfig -p | grep -q libgdiplus; then
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null || [ ! -e /usr/lib/libgdiplus.so ]; then
     apt-get update
-    DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb libgdiplus
+    DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb xauth libgdiplus
 fi
 dotnet build BlockListView.slnx -c Release
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
