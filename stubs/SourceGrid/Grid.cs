@@ -581,11 +581,18 @@ namespace Veltelio.Postprocessor.Controls.SourceGrid
 
         /// <summary>
         /// Starts a drag only while a mouse button is really held: input made up by code (as in
-        /// tests) drags nothing, as the drag would wait for a real button release.
+        /// tests) drags nothing, as the drag would wait for a real button release. The drag takes
+        /// the mouse up that ends the press, so the drag position is cleared after it.
         /// </summary>
         public new DragDropEffects DoDragDrop(object a_data, DragDropEffects a_allowedEffects)
         {
-            return Control.MouseButtons == MouseButtons.None ? DragDropEffects.None : base.DoDragDrop(a_data, a_allowedEffects);
+            if (Control.MouseButtons == MouseButtons.None)
+            {
+                return DragDropEffects.None;
+            }
+            DragDropEffects effects = base.DoDragDrop(a_data, a_allowedEffects);
+            DragCellPosition = Position.Empty;
+            return effects;
         }
 
         public void BeginUpdate()
