@@ -25,7 +25,10 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
                         Rectangle rect = e.Grid.RangeToRectangle(new Range(row, 0, row, e.Grid.Columns.Count - 1));
                         if (rect != Rectangle.Empty)
                         {
-                            e.GraphicsCache.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(50, 0, 255, 0)), rect);
+                            using (SolidBrush brush = new SolidBrush(Color.FromArgb(50, 0, 255, 0)))
+                            {
+                                e.GraphicsCache.Graphics.FillRectangle(brush, rect);
+                            }
                         }
                     }
                 }

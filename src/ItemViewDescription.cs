@@ -142,7 +142,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
         public void NavigatingHandler(object sender, HtmlLinkClickedEventArgs e)
         {
             // открытие ссылок в документе
-            if (!string.IsNullOrEmpty(e.Link) && Uri.IsWellFormedUriString(e.Link, UriKind.RelativeOrAbsolute))
+            if (!string.IsNullOrEmpty(e.Link) && Uri.IsWellFormedUriString(e.Link, UriKind.Absolute))
             {
                 try
                 {

@@ -21,6 +21,8 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
         {
             m_width = a_other.Width;
             m_height = a_other.Height;
+            m_color = a_other.Color;
+            AnchorArea = a_other.AnchorArea;
         }
 
         public int Width

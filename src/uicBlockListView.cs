@@ -226,6 +226,18 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
         }
 
         /// <summary>
+        /// Disposes the visitor, so the factory's static events no longer reach it.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                m_blockListVisitor.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Opens the context menu from the keyboard near the active cell: the cell rectangle's
         /// top-left corner is taken in grid coordinates, converted with this control's
         /// PointToScreen and moved 75 right and 30 down. Because the grid is docked to fill this

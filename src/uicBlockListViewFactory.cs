@@ -153,9 +153,9 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
             ItemViewDescription view = new ItemViewDescription(a_grid, cell);
             cell.View = view;
 
-            view.LinkToHelpDocumentClicked += delegate(object sender, uicParameterizedEventArgs<string> e) { LinkToHelpDocumentClicked(sender, e); };
-            view.LinkToHelpFileClicked += delegate(object sender, uicParameterizedEventArgs<string> e) { LinkToHelpFileClicked(sender, e); };
-            view.ImageLoad += delegate(object sender, HtmlImageLoadEventArgs e) { ImageLoad(sender, e); };
+            view.LinkToHelpDocumentClicked += delegate(object sender, uicParameterizedEventArgs<string> e) { if (LinkToHelpDocumentClicked != null) LinkToHelpDocumentClicked(sender, e); };
+            view.LinkToHelpFileClicked += delegate(object sender, uicParameterizedEventArgs<string> e) { if (LinkToHelpFileClicked != null) LinkToHelpFileClicked(sender, e); };
+            view.ImageLoad += delegate(object sender, HtmlImageLoadEventArgs e) { if (ImageLoad != null) ImageLoad(sender, e); };
             view.SetVisualStyle(VisualStyles.Description);
 
             HtmlRendererController controller = new HtmlRendererController(view.MouseDownHandler, view.MouseUpHandler, view.MouseMoveHandler, view.MouseLeaveHandler);

@@ -12,7 +12,7 @@ using Veltelio.Postprocessor.Controls.GeneralControls;
 
 namespace Veltelio.Postprocessor.Controls.BlockListView
 {
-  public class uicFillBlockListViewVisitor : IOptfileVisitorOfBlockList, IOptfileVisitorOfBlockItem
+  public class uicFillBlockListViewVisitor : IOptfileVisitorOfBlockList, IOptfileVisitorOfBlockItem, IDisposable
   {
     public event ParameterizedEventHandler<string> LinkToHelpDocumentClicked;    
     public event ParameterizedEventHandler<string> LinkToHelpFileClicked;    
@@ -52,9 +52,43 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
     {
       ShowVerticalRuller = true;
       m_control = a_control;
-      uicBlockListViewFactory.LinkToHelpDocumentClicked += (sender, e) => LinkToHelpDocumentClicked(sender, e);
-      uicBlockListViewFactory.LinkToHelpFileClicked += (sender, e) => LinkToHelpFileClicked(sender, e);
-      uicBlockListViewFactory.ImageLoad += (sender, e) => ImageLoad(sender, e);
+      uicBlockListViewFactory.LinkToHelpDocumentClicked += OnLinkToHelpDocumentClicked;
+      uicBlockListViewFactory.LinkToHelpFileClicked += OnLinkToHelpFileClicked;
+      uicBlockListViewFactory.ImageLoad += OnImageLoad;
+    }
+
+    /// <summary>
+    /// Unsubscribes from the factory's static events, which otherwise keep this visitor and its grid referenced.
+    /// </summary>
+    public void Dispose()
+    {
+      uicBlockListViewFactory.LinkToHelpDocumentClicked -= OnLinkToHelpDocumentClicked;
+      uicBlockListViewFactory.LinkToHelpFileClicked -= OnLinkToHelpFileClicked;
+      uicBlockListViewFactory.ImageLoad -= OnImageLoad;
+    }
+
+    private void OnLinkToHelpDocumentClicked(object sender, uicParameterizedEventArgs<string> e)
+    {
+      if (LinkToHelpDocumentClicked != null)
+      {
+        LinkToHelpDocumentClicked(sender, e);
+      }
+    }
+
+    private void OnLinkToHelpFileClicked(object sender, uicParameterizedEventArgs<string> e)
+    {
+      if (LinkToHelpFileClicked != null)
+      {
+        LinkToHelpFileClicked(sender, e);
+      }
+    }
+
+    private void OnImageLoad(object sender, HtmlRenderer.Entities.HtmlImageLoadEventArgs e)
+    {
+      if (ImageLoad != null)
+      {
+        ImageLoad(sender, e);
+      }
     }
 
     public void SetCurrentPosition(Position a_position)

@@ -225,8 +225,15 @@ namespace Veltelio.Postprocessor.Controls.BlockListView.Tests
                 view.ImageLoad += (sender, e) => image = e.Src;
                 view.LinkToHelpDocumentClicked += (sender, e) => document = e.Parameter;
                 view.LinkToHelpFileClicked += (sender, e) => file = e.Parameter;
-                Ui.Paint(grid).Dispose();
-                Assert.Equal("logo.png", image);
+                string stale = null;
+                uicBlockListView closed = new uicBlockListView();
+                closed.ImageLoad += (sender, e) => stale = e.Src;
+                closed.Dispose();
+                using (new uicFillBlockListViewVisitor(new Grid()))
+                {
+                    Ui.Paint(grid).Dispose();
+                }
+                Assert.Equal(new[] { "logo.png", null }, new[] { image, stale });
                 int height = grid.Rows[2].Height;
                 Assert.InRange(height, 20, uicBlockListView.CellHeight - 1);
 
