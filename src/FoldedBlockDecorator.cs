@@ -19,7 +19,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
             {
                 if (row > e.Grid.FixedRows - 1)
                 {
-                    domBlock block = (e.Grid.Rows as SourceGrid.Grid.GridRows)[row].Tag as domBlock;
+                    domBlock block = e.Grid.Rows[row].Tag as domBlock;
                     if (block != null && block.IsFolded)
                     {
                         Rectangle rect = e.Grid.RangeToRectangle(new Range(row, 0, row, e.Grid.Columns.Count - 1));

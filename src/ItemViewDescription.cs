@@ -27,7 +27,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
             m_grid = a_grid;
             m_cell = a_cell as Cell;
 
-            m_container = new HtmlRenderer.HtmlContainer((ToolStripMenuItem)null, true);
+            m_container = new HtmlRenderer.HtmlContainer(null, true);
             m_container.AvoidAsyncImagesLoading = true;
             m_container.AvoidImagesLateLoading = true;
             m_container.UseGdiPlusTextRendering = false;

@@ -203,7 +203,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 
         public static ItemCell CreateCell(domBlockConditionMarkerIf a_obj, int a_level, bool a_editable, bool a_showConditionIndents)
         {
-            return CreateConditionMarkerCell(a_obj, ((domBlockConditionMarkerElseIf)a_obj).UiExpression, Context.sIf, a_level, a_editable, a_showConditionIndents);
+            return CreateConditionMarkerCell(a_obj, a_obj.UiExpression, Context.sIf, a_level, a_editable, a_showConditionIndents);
         }
 
         public static ItemCell CreateCell(domBlockConditionMarkerElseIf a_obj, int a_level, bool a_editable, bool a_showConditionIndents)

@@ -113,7 +113,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
       m_control.Rows[0].Height = 22;
       m_conditionLevel = 0;
 
-      ((GridVirtual)m_control).LinkedControls.RemoveAll();
+      m_control.LinkedControls.RemoveAll();
       if (!ShowVerticalRuller)
       {
         m_control.FixedColumns = 0;
@@ -178,8 +178,8 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 
     public virtual bool VisitBlockListStart(IOptfileElementArrayListRO a_obj)
     {
-      ((CustomScrollControl)m_control).SuspendLayout();
-      ((RowsBase)m_control.Rows).SuspendLayout();
+      m_control.SuspendLayout();
+      m_control.Rows.SuspendLayout();
 
       ShowVerticalRuller = true;
       Clear();
@@ -305,7 +305,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
       }
       else
       {
-        return ((domBlockItemList)a_block).Items.Sum(o => GetColumnCountInCell(o)) + GetConditionIndent(a_block);
+        return a_block.Items.Sum(o => GetColumnCountInCell(o)) + GetConditionIndent(a_block);
       }
     }
 
@@ -335,9 +335,9 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
       m_foldStack.Clear();
       InsertRow(null);
       CompleteRowByEmptyCells(false, 0);
-      ((GridVirtual)m_control).Selection.SelectCell(new Position(((GridVirtual)m_control).FixedRows, ((GridVirtual)m_control).FixedColumns), true);
-      ((RowsBase)m_control.Rows).ResumeLayout();
-      ((CustomScrollControl)m_control).ResumeLayout();
+      m_control.Selection.SelectCell(new Position(m_control.FixedRows, m_control.FixedColumns), true);
+      m_control.Rows.ResumeLayout();
+      m_control.ResumeLayout();
     }
 
     #endregion
@@ -386,7 +386,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
       {
         return;
       }
-      if (CurColPos > ((GridVirtual)m_control).FixedColumns)
+      if (CurColPos > m_control.FixedColumns)
       {
         return;
       }
@@ -447,8 +447,8 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 
     public virtual bool VisitBlockItemListStart(IOptfileElementArrayListRO a_obj)
     {
-      ((RowsBase)m_control.Rows).SuspendLayout();
-      ((CustomScrollControl)m_control).SuspendLayout();
+      m_control.Rows.SuspendLayout();
+      m_control.SuspendLayout();
       ShowVerticalRuller = false;
       Clear();
       m_maxColumnCount = ((a_obj as domBlockItemList).Count) + 1;
@@ -468,9 +468,9 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
     {
       m_conditionLevel = 0;
       CompleteRowByEmptyCells(false, 0);
-      ((GridVirtual)m_control).Selection.SelectCell(new Position(((GridVirtual)m_control).FixedRows, ((GridVirtual)m_control).FixedColumns), true);
-      ((RowsBase)m_control.Rows).ResumeLayout();
-      ((CustomScrollControl)m_control).ResumeLayout();
+      m_control.Selection.SelectCell(new Position(m_control.FixedRows, m_control.FixedColumns), true);
+      m_control.Rows.ResumeLayout();
+      m_control.ResumeLayout();
     }
 
     #endregion
