@@ -12,7 +12,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
     /// </summary>
     public class ItemView : SourceGrid.Cells.Views.Cell
     {
-        private Brush m_highlightColor = new SolidBrush(Color.Transparent);
+        private Brush m_highlightBrush = new SolidBrush(Color.Transparent);
 
         /// <summary>
         /// Конструктор класса
@@ -50,8 +50,8 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
         /// </summary>
         public Brush HighlightBrush
         {
-            get { return m_highlightColor; }
-            set { m_highlightColor = value; }
+            get { return m_highlightBrush; }
+            set { m_highlightBrush = value; }
         }
 
         /// <summary>

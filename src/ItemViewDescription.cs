@@ -78,23 +78,23 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
         {
             base.OnDrawContent(graphics, area);
             // получение правой границы области видимости
-            var m_rightBorderOfViewArea = m_grid.GetScrollableArea().Right;
+            var rightBorderOfViewArea = m_grid.GetScrollableArea().Right;
             // проверка на видимость. Описание рисуется в первой видимой ячейке, 
             // если первая колонка становится не видимой, то вывод описания из нее становится невозможным т.к. она уже закрашена при прокрутке
-            var m_showColumn = m_grid.RangeToRectangle(m_cell.Range).Right;
-            int m_showColumnIterator;
+            var cellRightBorder = m_grid.RangeToRectangle(m_cell.Range).Right;
+            int showColumn;
 
             // ячейка перекрывает границу области видимости начиная с какой ячейки заканчивая
-            if (m_showColumn > m_rightBorderOfViewArea)
+            if (cellRightBorder > rightBorderOfViewArea)
             {
-                var _localIterator = m_showColumn;
-                for (m_showColumnIterator = m_cell.Range.End.Column; _localIterator - m_grid.Columns[m_showColumnIterator].Width >= m_rightBorderOfViewArea; _localIterator -= m_grid.Columns[m_showColumnIterator].Width, m_showColumnIterator--);
+                var columnRightBorder = cellRightBorder;
+                for (showColumn = m_cell.Range.End.Column; columnRightBorder - m_grid.Columns[showColumn].Width >= rightBorderOfViewArea; columnRightBorder -= m_grid.Columns[showColumn].Width, showColumn--);
             }
             else
-                m_showColumnIterator = m_cell.Range.End.Column;
+                showColumn = m_cell.Range.End.Column;
 
 
-            if (m_contextPosition.Column == m_showColumnIterator)
+            if (m_contextPosition.Column == showColumn)
             {
                 // установка границ отрисовки
                 m_container.Location = new PointF(area.Location.X + 3, area.Location.Y + 1);

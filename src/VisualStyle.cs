@@ -95,18 +95,18 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
         public VisualStyle(Color a_backColor, Color a_textColor, Brush a_highlightBrush)
             : this(a_backColor, a_textColor)
         {
-            m_highlightColor = a_highlightBrush;
+            m_highlightBrush = a_highlightBrush;
         }
 
-        private Brush m_highlightColor = new SolidBrush(Color.Transparent);
+        private Brush m_highlightBrush = new SolidBrush(Color.Transparent);
 
         /// <summary>
         /// Кисть для выделения
         /// </summary>
         public Brush HighlightBrush
         {
-            get { return m_highlightColor; }
-            set { m_highlightColor = value; }
+            get { return m_highlightBrush; }
+            set { m_highlightBrush = value; }
         }
 
         private Color m_backColor = Color.White;

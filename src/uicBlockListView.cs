@@ -98,7 +98,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 		/// Backing flag for WrapAroundOnSearch; while false, a search that runs past the next row
 		/// ends with Position.Empty.
 		/// </summary>
-		private bool b_wrapAroundOnSearch;
+		private bool m_wrapAroundOnSearch;
 
 		/// <summary>
 		/// Visitor that copies block actions into container
@@ -539,11 +539,11 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 		{
 			get
 			{
-				return this.b_wrapAroundOnSearch;
+				return this.m_wrapAroundOnSearch;
 			}
 			set
 			{
-				this.b_wrapAroundOnSearch = value;
+				this.m_wrapAroundOnSearch = value;
 			}
 		}
 		#endregion

@@ -189,13 +189,13 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 
     private int GetColumnCountInCell(IBlockItem a_item)
     {
-      domBlockItemStructure domBlockItemStructure = a_item as domBlockItemStructure;
-      if (domBlockItemStructure == null || domBlockItemStructure.Folded)
+      domBlockItemStructure structure = a_item as domBlockItemStructure;
+      if (structure == null || structure.Folded)
       {
         return 1;
       }
 
-      return domBlockItemStructure.Reference.Items.Count;
+      return structure.Reference.Items.Count;
     }
 
     private bool m_showConditionIndents = true;
@@ -277,10 +277,10 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 
     private int GetColumnCountInBlock(domBlock a_block)
     {
-      domBlockConditionMarkerElseIf domBlockConditionMarkerElseIf = a_block as domBlockConditionMarkerElseIf;
-      if (domBlockConditionMarkerElseIf != null)
+      domBlockConditionMarkerElseIf marker = a_block as domBlockConditionMarkerElseIf;
+      if (marker != null)
       {
-        string condition = domBlockConditionMarkerElseIf.ToString();
+        string condition = marker.ToString();
         int indent = GetConditionIndent(a_block, true);
         if (!m_showConditionIndents)
         {
