@@ -1,5 +1,3 @@
-using System;
-
 namespace Veltelio.Postprocessor.Controls.BlockListView
 {
     /// <summary>
@@ -24,7 +22,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
                 return statementText;
             }
 
-            for (int i = Level; Math.Max(0, i) > 0; i--)
+            for (int i = Level; i > 0; i--)
             {
                 statementText = "        " + statementText;
             }

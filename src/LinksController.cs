@@ -36,8 +36,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
         {
             m_grid = a_grid;
 
-            Type controllerType = base.GetType();
-            Assembly currentAssembly = controllerType.Assembly;
+            Assembly currentAssembly = GetType().Assembly;
             m_cursorPositiveLink = uicCursorFactory.CreateCursor(currentAssembly, "Veltelio.Postprocessor.Controls.BlockListView.Resources.link_p.ico");
             m_cursorNegativeLink = uicCursorFactory.CreateCursor(currentAssembly, "Veltelio.Postprocessor.Controls.BlockListView.Resources.link_n.ico");
             m_cursorUnlink = uicCursorFactory.CreateCursor(currentAssembly, "Veltelio.Postprocessor.Controls.BlockListView.Resources.unlink.ico");

@@ -72,8 +72,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
 
         protected override System.Drawing.SizeF OnMeasureContent(MeasureHelper measure, System.Drawing.SizeF maxSize)
         {
-            var sizef = new System.Drawing.SizeF(uicBlockListView.CellWidth, uicBlockListView.CellHeight);
-            return sizef;
+            return new System.Drawing.SizeF(uicBlockListView.CellWidth, uicBlockListView.CellHeight);
         }
 
         protected override void OnDrawContent(GraphicsCache graphics, System.Drawing.RectangleF area)
