@@ -81,7 +81,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView
             // Область для перетаскивания блока
             Rectangle dragRectangle = new Rectangle(m_mouseDownPoint.X - DRAG_SPACE, m_mouseDownPoint.Y - DRAG_SPACE, DRAG_SPACE * 2, DRAG_SPACE * 2);
 
-            // Перетаскивание не начинается, пока указатель мыши находится в области перетаскивания (уже выштрафованной для работы)
+            // Перетаскивание не начинается, пока указатель мыши находится в области перетаскивания
             if (dragRectangle.Contains(e.Location))
             {
                 return;
