@@ -136,7 +136,7 @@ namespace Veltelio.Postprocessor.Controls.BlockListView.Tests
                     }
                     Assert.NotNull(grid[block + 1, 2 + indents[block]].Tag);
                 }
-                Assert.Equal(20, grid.Rows[3].Height);
+                Assert.Equal(uicFillBlockListViewVisitor.RowConditionMarkerHight, grid.Rows[3].Height);
                 Assert.Equal(string.Format(Strings.sIf, "B"), Model(grid[3, 3]).UiText);
                 Assert.Equal(string.Format(Strings.sElseIf, "C"), Model(grid[6, 2]).UiText);
                 Assert.Equal(Strings.sElse, Model(grid[8, 2]).UiText);
